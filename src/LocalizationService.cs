@@ -1,0 +1,98 @@
+using System;
+using Carbon.Localization;
+namespace Carbon.Localization.Core {
+    /// <summary>
+    /// Front end over the CSV database; every call tolerates a missing database and falls back to
+    /// the raw ID.
+    /// </summary>
+    public sealed class LocalizationService {
+        private const string kUnlocalizedMark = "*";
+        public bool GetLocId;
+        private SingleLanguageCacheLocalizationDatabase mLocalizationDatabase;
+
+        public bool MarkUnlocalizedStrings;
+
+        public event Action<string> LanguageChanged;
+
+        private void OnLanguageChanged(string newLanguage) {
+            if (this.LanguageChanged != null)
+                LanguageChanged(newLanguage);
+        }
+
+        /// <summary>
+        /// numMatches stays 0 and the result is null when no database is loaded.
+        /// </summary>
+        public string ConstructStringOfMatchingKeys(string value, out int numMatches) {
+            numMatches = 0;
+            return (mLocalizationDatabase == null) ? ((string) null) : mLocalizationDatabase.ConstructStringOfMatchingKeys(mLocalizationDatabase.DefaultLanguage, value, out numMatches);
+        }
+
+        /// <summary>
+        /// The language argument is ignored; lookups always use the loaded language. A non-numeric
+        /// locID makes Convert.ToInt64 throw, and a negative one wraps to a large ulong.
+        /// </summary>
+        public string Localize(string locID, string language = null) {
+            if (mLocalizationDatabase != null) {
+                string entry;
+                // On a miss the ID itself comes back, wrapped as "*123*" when
+                // MarkUnlocalizedStrings is set.
+                return !mLocalizationDatabase.TryFindEntry((ulong) Convert.ToInt64(locID), out entry) ? ((!MarkUnlocalizedStrings) ? locID : "*" + locID + "*") : entry;
+            }
+            return !MarkUnlocalizedStrings ? locID : "*" + locID + "*";
+        }
+
+        /// <summary>
+        /// Unlike Localize, a miss yields an empty string rather than the raw ID unless marking is
+        /// on.
+        /// </summary>
+        public bool TryLocalize(string locID, out string localizedString) {
+            string entry = null;
+            bool flag = mLocalizationDatabase != null && mLocalizationDatabase.TryFindEntry((ulong) Convert.ToInt64(locID), out entry);
+            localizedString = !flag ? ((!MarkUnlocalizedStrings) ? string.Empty : "*" + locID + "*") : entry;
+            return flag;
+        }
+
+        /// <summary>
+        /// Only checks the code against the language folders and raises LanguageChanged; the
+        /// database's loaded language is left unchanged.
+        /// </summary>
+        public bool TryChangeLanguage(string languageCode) {
+            if (mLocalizationDatabase == null || mLocalizationDatabase.DefaultLanguage == null)
+                return false;
+
+            bool flag = false;
+            string[] supportedLanguages = mLocalizationDatabase.SupportedLanguages;
+
+            // Ordinal, case-sensitive match, so "en" does not select an "EN" folder.
+            foreach (var language in supportedLanguages) {
+                if (languageCode == language) {
+                    flag = true;
+                    break;
+                }
+            }
+            if (flag)
+                OnLanguageChanged(languageCode);
+
+            return flag;
+        }
+
+        /// <summary>
+        /// Clearing the field makes a second Dispose a no-op.
+        /// </summary>
+        public void Dispose() {
+            if (mLocalizationDatabase == null)
+                return;
+
+            mLocalizationDatabase.Shutdown();
+            mLocalizationDatabase = null;
+        }
+
+        public string[] GetSupportedLanguages() {
+            return (mLocalizationDatabase == null) ? (new string[0]) : mLocalizationDatabase.SupportedLanguages;
+        }
+
+        public string GetActiveLanguage() {
+            return (mLocalizationDatabase == null) ? (string) null : mLocalizationDatabase.DefaultLanguage;
+        }
+    }
+}
