@@ -12,6 +12,14 @@ namespace Carbon.Localization.Core {
 
         public bool MarkUnlocalizedStrings;
 
+        /// <summary>
+        /// Opens the CSV database in csvPath, the folder named by UserSettingConstants.kCSVPathKey.
+        /// </summary>
+        public LocalizationService(string csvPath) {
+            mLocalizationDatabase = new SingleLanguageCacheLocalizationDatabase(csvPath);
+            mLocalizationDatabase.Initialize();
+        }
+
         public event Action<string> LanguageChanged;
 
         private void OnLanguageChanged(string newLanguage) {

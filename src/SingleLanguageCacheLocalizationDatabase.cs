@@ -26,6 +26,13 @@ namespace Carbon.Localization.Core {
         private Dictionary<ulong, string> mEntries;
         private Dictionary<ulong, LocalizationMetadata> mMetadata;
 
+        /// <summary>
+        /// rootPath is the CSV folder, the setting named by UserSettingConstants.kCSVPathKey.
+        /// </summary>
+        public SingleLanguageCacheLocalizationDatabase(string rootPath) {
+            mRootPath = rootPath;
+        }
+
         public bool AllowModifications => true;
 
         public string DefaultLanguage {
@@ -164,17 +171,17 @@ namespace Carbon.Localization.Core {
         public static void WriteLanguageCSV(Dictionary<ulong, string> entries, string path) {
             using (StreamWriter streamWriter = File.CreateText(path)) {
                 foreach (ulong key in entries.Keys) {
-                    string format = "{0},{1}";
+                    string format = "{0},\"{1}\"";
+                    // The escape runs over the text alone, which is written quoted so that it may
+                    // hold commas.
+                    string old2 = new Regex("\"").Replace(new Regex("\r\n").Replace(entries[key], @"\r\n"), "\"\"");
                     object[] objArray = new object[2]
                     {
                               key,
-                              entries[key]
+                              old2
                     };
 
-                    // The escape runs over the whole formatted line, ID included, but IDs contain
-                    // no quotes or breaks.
-                    string old2 = new Regex("\"").Replace(new Regex("\r\n").Replace(string.Format(format, objArray), @"\r\n"), "\"\"");
-                    streamWriter.WriteLine(old2);
+                    streamWriter.WriteLine(string.Format(format, objArray));
                 }
             }
         }
@@ -206,7 +213,7 @@ namespace Carbon.Localization.Core {
         /// </summary>
         private Dictionary<ulong, string> GetLanguage(string languageCode)
         {
-		    return SingleLanguageCacheLocalizationDatabase.ReadLanguageCSV(this.mRootPath + "\\" + languageCode + ".csv");
+		    return SingleLanguageCacheLocalizationDatabase.ReadLanguageCSV(Path.Combine(this.mRootPath, languageCode + ".csv"));
 	    }
 
         /// <summary>
@@ -214,14 +221,18 @@ namespace Carbon.Localization.Core {
         /// rewrites both files in full.
         /// </summary>
         private void WriteLanguage() {
+            WriteLanguage(mEntries, mDefaultLanguage);
             string path = Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), "metadata.csv");
             WriteMetadataCSV(mMetadata, path);
-            WriteLanguageCSV(mEntries, Path.Combine(mRootPath, mDefaultLanguage) + ".csv");
         }
 
+        /// <summary>
+        /// Creates the language's folder first, so a new database can be written.
+        /// </summary>
         private void WriteLanguage(Dictionary<ulong, string> entries, string languageCode)
         {
-		    SingleLanguageCacheLocalizationDatabase.WriteLanguageCSV(entries, this.mRootPath + "\\" + languageCode + ".csv");
+		    Directory.CreateDirectory(Path.Combine(this.mRootPath, languageCode));
+		    SingleLanguageCacheLocalizationDatabase.WriteLanguageCSV(entries, Path.Combine(this.mRootPath, languageCode + ".csv"));
 	    }
         /// <summary>
         /// Draws random IDs until one is unused; the loop also exits on 0, so a generated 0 can
@@ -243,7 +254,7 @@ namespace Carbon.Localization.Core {
         public void AddLanguage(string languageCode) {
             // For the default language the check looks inside its folder, a different path from
             // where it is read and written.
-            string str = !(languageCode == mDefaultLanguage) ? mRootPath + "\\" + languageCode + ".csv" : mRootPath + "\\" + mDefaultLanguage + "\\" + mDefaultLanguage + ".csv";
+            string str = !(languageCode == mDefaultLanguage) ? Path.Combine(mRootPath, languageCode + ".csv") : Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), mDefaultLanguage + ".csv");
             if (File.Exists(str))
                 return;
 

@@ -19,8 +19,8 @@ namespace Carbon.Localization.Core
         public const string kDatabaseNameDefault = "orca";
         public const string kUserNameDefault = "loc-user";
         /// <summary>
-        /// Relative path with a trailing backslash; the CSV database appends "\\" itself when
-        /// building file paths.
+        /// Relative path with a trailing backslash; the CSV database joins file paths with
+        /// Path.Combine.
         /// </summary>
         public const string kCSVPathDefault = "LocDB\\";
     }
