@@ -186,8 +186,8 @@ namespace Carbon.Localization.Core {
             }
         }
         /// <summary>
-        /// Metadata comes from the default language only; any ID without metadata makes the indexer
-        /// throw.
+        /// Metadata comes from the default language only; an ID without metadata gets empty
+        /// metadata cells.
         /// </summary>
         public DataTable GetLanguageTable(string language) {
 
@@ -202,7 +202,8 @@ namespace Carbon.Localization.Core {
             foreach (KeyValuePair<ulong, string> keyValuePair in language1) {
                 ulong key = keyValuePair.Key;
                 string str = keyValuePair.Value;
-                LocalizationMetadata localizationMetadata = mMetadata[key];
+                if (!mMetadata.TryGetValue(key, out LocalizationMetadata localizationMetadata))
+                    localizationMetadata = new LocalizationMetadata();
                 dataTable.Rows.Add(key, str, localizationMetadata.Category, localizationMetadata.Speaker, localizationMetadata.Notes, localizationMetadata.Tags);
             }
             return dataTable;
@@ -235,12 +236,11 @@ namespace Carbon.Localization.Core {
 		    SingleLanguageCacheLocalizationDatabase.WriteLanguageCSV(entries, Path.Combine(this.mRootPath, languageCode + ".csv"));
 	    }
         /// <summary>
-        /// Draws random IDs until one is unused; the loop also exits on 0, so a generated 0 can
-        /// overwrite an existing 0 entry.
+        /// Draws random IDs until one is unused and not 0, which means no ID.
         /// </summary>
         private ulong DoInsertEntry(Dictionary<ulong, string> entries, string entry) {
             ulong key;
-            for (key = RandomIDGenerator.Generate(); entries.ContainsKey(key) && (long) key != 0L; key = RandomIDGenerator.Generate()) { }
+            for (key = RandomIDGenerator.Generate(); entries.ContainsKey(key) || key == 0uL; key = RandomIDGenerator.Generate()) { }
             entries[key] = entry;
             // The history line records the time, new ID and text.
             LogHistory(HistoryConstants.kInsert.FormatWith(DateTime.Now, key, entry));
@@ -252,9 +252,7 @@ namespace Carbon.Localization.Core {
         /// file already exists.
         /// </summary>
         public void AddLanguage(string languageCode) {
-            // For the default language the check looks inside its folder, a different path from
-            // where it is read and written.
-            string str = !(languageCode == mDefaultLanguage) ? Path.Combine(mRootPath, languageCode + ".csv") : Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), mDefaultLanguage + ".csv");
+            string str = Path.Combine(mRootPath, languageCode + ".csv");
             if (File.Exists(str))
                 return;
 
@@ -303,11 +301,10 @@ namespace Carbon.Localization.Core {
         }
 
         /// <summary>
-        /// The indexer throws on an unknown ID before Remove runs, so the false branch is
-        /// unreachable; metadata for the ID is kept.
+        /// An unknown ID does nothing; metadata for the ID is kept.
         /// </summary>
         public void RemoveEntry(ulong id) {
-            string str = mEntries[id];
+            mEntries.TryGetValue(id, out string str);
             if (!mEntries.Remove(id))
                 return;
             WriteLanguage();
@@ -316,9 +313,13 @@ namespace Carbon.Localization.Core {
 
         /// <summary>
         /// Reads, edits and rewrites the whole file; an unknown ID throws before anything is
-        /// written.
+        /// written. The default language goes to RemoveEntry(id).
         /// </summary>
         public void RemoveEntry(string language, ulong id) {
+            if (language == mDefaultLanguage) {
+                RemoveEntry(id);
+                return;
+            }
             Dictionary<ulong, string> language1 = GetLanguage(language);
             string str = language1[id];
             language1.Remove(id);
@@ -370,9 +371,7 @@ namespace Carbon.Localization.Core {
                             str += "\r\n";
                         }
                     }
-                    // The cast keeps only the low 32 bits, so a nonzero ID whose low bits are 0 is
-                    // also left out.
-                    if ((int) keyValuePair.Key != 0)
+                    if (keyValuePair.Key != 0uL)
                         str += string.Format("Loc String: LocID:{0}\r\n", keyValuePair.Key);
                 }
             }
@@ -380,11 +379,13 @@ namespace Carbon.Localization.Core {
         }
 
         /// <summary>
-        /// Adds the ID when missing; no history is logged for updates.
+        /// Adds the ID when missing; the history line holds the old text and the new.
         /// </summary>
         public void UpdateEntry(ulong id, string entry) {
+            mEntries.TryGetValue(id, out string old);
             mEntries[id] = entry;
             WriteLanguage();
+            LogHistory(HistoryConstants.kUpdate.FormatWith(DateTime.Now, id, old, entry));
         }
 
         public void UpdateEntry(string language, ulong id, string entry) {
@@ -393,8 +394,10 @@ namespace Carbon.Localization.Core {
             }
             else {
                 Dictionary<ulong, string> language1 = GetLanguage(language);
+                language1.TryGetValue(id, out string old);
                 language1[id] = entry;
                 WriteLanguage(language1, language);
+                LogHistory(HistoryConstants.kUpdate.FormatWith(DateTime.Now, id, old, entry));
             }
         }
 
@@ -424,9 +427,10 @@ namespace Carbon.Localization.Core {
             if (tags == null)
                 return null;
             List<string> stringList = new List<string>();
-            // Empty items are kept, so "a,,b" becomes ",a,b,".
+            // Empty items are skipped, so "a,,b" becomes "a,b,".
             foreach (string str in tags.Split(','))
-                stringList.Add(str.Trim());
+                if (str.Trim().Length > 0)
+                    stringList.Add(str.Trim());
             stringList.Sort(StringComparer.CurrentCultureIgnoreCase);
             string str1 = "";
             foreach (string str2 in stringList) {

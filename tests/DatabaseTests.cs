@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using Carbon.Localization.Core;
 using Xunit;
@@ -86,7 +88,8 @@ namespace Carbon.Localization.Tests {
         public void ConstructStringOfMatchingKeysListsEachMatch() {
             SingleLanguageCacheLocalizationDatabase database = Open();
             ulong first = database.InsertEntry("Yes");
-            ulong second = database.InsertEntry("Yes");
+            ulong second = 1uL << 32;
+            database.UpdateEntry(second, "Yes");
             database.InsertEntry("No");
             database.RecordMetadata(new LocalizationMetadata { ID = first, Category = "UI" });
 
@@ -95,6 +98,64 @@ namespace Carbon.Localization.Tests {
             Assert.Contains("ID: " + first + "\r\nCategory: UI\r\n", keys);
             Assert.Contains("Loc String: LocID:" + first + "\r\n", keys);
             Assert.Contains("Loc String: LocID:" + second + "\r\n", keys);
+        }
+
+        [Fact]
+        public void LanguageTableHasMetadataCellsEmptyWhereThereIsNone() {
+            SingleLanguageCacheLocalizationDatabase database = Open();
+            ulong described = database.InsertEntry("one");
+            ulong bare = database.InsertEntry("two");
+            database.RecordMetadata(new LocalizationMetadata { ID = described, Category = "UI", Speaker = "Ann", Notes = "short", Tags = "x" });
+
+            DataTable table = database.GetLanguageTable("EN");
+            DataRow row = table.Select("Id = " + described)[0];
+            Assert.Equal(new object[] { described, "one", "UI", "Ann", "short", "x," }, row.ItemArray);
+            row = table.Select("Id = " + bare)[0];
+            Assert.Equal("two", row["Content"]);
+            Assert.True(row.IsNull("Category") && row.IsNull("Speaker") && row.IsNull("Notes") && row.IsNull("Tags"));
+        }
+
+        [Fact]
+        public void EveryEditLogsHistory() {
+            SingleLanguageCacheLocalizationDatabase database = Open();
+            List<string> history = new List<string>();
+            database.HistoryLogged += history.Add;
+            ulong id = database.InsertEntry("old");
+            database.UpdateEntry(id, "new");
+            database.UpdateEntry("FR", id, "neuf");
+            database.RemoveEntry(id);
+            database.Import("FR", "in.csv", new Dictionary<ulong, string> { { id, "encore" } });
+            database.Export("FR", Path.Combine(mRoot, "out.csv"), out _);
+            database.AddLanguage("DE");
+            database.RecordMetadata(new LocalizationMetadata { ID = id });
+            database.AddLanguage("EN");
+
+            string[] kinds = { "<INSERT@", "<UPDATE@", "<UPDATE@", "<REMOVE@", "<UPDATE@", "<IMPORT@", "<EXPORT@", "<ADDLANGUAGE@", "<METADATAMODIFIED@" };
+            Assert.Equal(kinds, history.ConvertAll(line => line.Substring(0, line.IndexOf('@') + 1)));
+            Assert.EndsWith("ID " + id + " From: old\r\nTo: new", history[1]);
+            Assert.EndsWith("From: \r\nTo: neuf", history[2]);
+        }
+
+        [Fact]
+        public void RemoveEntryIgnoresUnknownIDsAndRemovesTheDefaultLanguageByCode() {
+            SingleLanguageCacheLocalizationDatabase database = Open();
+            ulong id = database.InsertEntry("text");
+            database.RemoveEntry(id + 1);
+            database.RemoveEntry("EN", id);
+
+            Assert.False(database.TryFindEntry(id, out _));
+            database.InsertEntry("other");
+            Assert.False(database.TryFindEntry("EN", id, out _));
+        }
+
+        [Fact]
+        public void NormalizedTagsStayTheSameWhenRecordedAgain() {
+            SingleLanguageCacheLocalizationDatabase database = Open();
+            database.RecordMetadata(new LocalizationMetadata { ID = 1, Tags = "b,,A" });
+            Assert.True(database.TryGetMetadata(1, out LocalizationMetadata read));
+            Assert.Equal("A,b,", read.Tags);
+            database.RecordMetadata(new LocalizationMetadata { ID = 1, Tags = read.Tags });
+            Assert.Equal("A,b,", read.Tags);
         }
     }
 }
