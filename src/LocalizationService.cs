@@ -36,15 +36,17 @@ namespace Carbon.Localization.Core {
         }
 
         /// <summary>
-        /// The language argument is ignored; lookups always use the loaded language. A non-numeric
-        /// locID makes Convert.ToInt64 throw, and a negative one wraps to a large ulong.
+        /// A given language is read from its file; otherwise the loaded language is used. A
+        /// non-numeric locID makes Convert.ToInt64 throw, and a negative one wraps to a large ulong.
         /// </summary>
         public string Localize(string locID, string language = null) {
             if (mLocalizationDatabase != null) {
                 string entry;
                 // On a miss the ID itself comes back, wrapped as "*123*" when
                 // MarkUnlocalizedStrings is set.
-                return !mLocalizationDatabase.TryFindEntry((ulong) Convert.ToInt64(locID), out entry) ? ((!MarkUnlocalizedStrings) ? locID : "*" + locID + "*") : entry;
+                ulong id = (ulong) Convert.ToInt64(locID);
+                bool found = language == null ? mLocalizationDatabase.TryFindEntry(id, out entry) : mLocalizationDatabase.TryFindEntry(language, id, out entry);
+                return !found ? ((!MarkUnlocalizedStrings) ? locID : "*" + locID + "*") : entry;
             }
             return !MarkUnlocalizedStrings ? locID : "*" + locID + "*";
         }
@@ -61,8 +63,8 @@ namespace Carbon.Localization.Core {
         }
 
         /// <summary>
-        /// Only checks the code against the language folders and raises LanguageChanged; the
-        /// database's loaded language is left unchanged.
+        /// Checks the code against the language folders, loads that language into the database and
+        /// raises LanguageChanged.
         /// </summary>
         public bool TryChangeLanguage(string languageCode) {
             if (mLocalizationDatabase == null || mLocalizationDatabase.DefaultLanguage == null)
@@ -78,8 +80,10 @@ namespace Carbon.Localization.Core {
                     break;
                 }
             }
-            if (flag)
+            if (flag) {
+                mLocalizationDatabase.DefaultLanguage = languageCode;
                 OnLanguageChanged(languageCode);
+            }
 
             return flag;
         }

@@ -42,6 +42,7 @@ namespace Carbon.Localization.Core {
                     return;
 
                 mDefaultLanguage = value;
+                LoadDefaultLanguage();
                 if (DefaultLanguageChanged != null)
                     DefaultLanguageChanged(mDefaultLanguage);
             }
@@ -72,6 +73,13 @@ namespace Carbon.Localization.Core {
         /// </summary>
         public void Initialize() {
             mDefaultLanguage = !Directory.Exists(mRootPath) ? "EN" : ((Directory.GetDirectories(mRootPath).Length <= 0) ? "EN" : Path.GetFileName(Directory.GetDirectories(mRootPath)[0]));
+            LoadDefaultLanguage();
+        }
+
+        /// <summary>
+        /// Loads the default language's entries and metadata into memory.
+        /// </summary>
+        private void LoadDefaultLanguage() {
             mEntries = GetLanguage(mDefaultLanguage);
             mMetadata = new Dictionary<ulong, LocalizationMetadata>();
             // Metadata lives at root\LANG\metadata.csv while text comes from root\LANG.csv.

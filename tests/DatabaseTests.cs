@@ -157,5 +157,22 @@ namespace Carbon.Localization.Tests {
             database.RecordMetadata(new LocalizationMetadata { ID = 1, Tags = read.Tags });
             Assert.Equal("A,b,", read.Tags);
         }
+
+        [Fact]
+        public void SettingDefaultLanguageLoadsIt() {
+            WriteLanguage("EN", "5,\"Hello\"\n");
+            WriteLanguage("FR", "5,\"Bonjour\"\n6,\"Merci\"\n");
+            SingleLanguageCacheLocalizationDatabase database = Open();
+            database.DefaultLanguage = "EN";
+            database.DefaultLanguage = "FR";
+            database.UpdateEntry(5, "Salut");
+
+            Assert.True(database.TryFindEntry(5, out string text));
+            Assert.Equal("Salut", text);
+            Assert.True(database.TryFindEntry("FR", 6, out text));
+            Assert.Equal("Merci", text);
+            Assert.True(database.TryFindEntry("EN", 5, out text));
+            Assert.Equal("Hello", text);
+        }
     }
 }
