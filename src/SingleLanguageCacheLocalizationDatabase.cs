@@ -14,11 +14,13 @@ namespace Carbon.Localization.Core {
     public class SingleLanguageCacheLocalizationDatabase : ILocalizationModifier {
         public const string kMetadataFile = "metadata";
         private const string kLanguageCSVRowFormat = "{0},{1}";
-        /// <summary>
-        /// Metadata lines split on '|', so a '|' inside category, speaker, notes or tags shifts the
-        /// fields on reload.
-        /// </summary>
         private const char kMetadataSeparator = '|';
+        /// <summary>
+        /// Stand for '|' and line breaks inside a metadata field, which would split its line.
+        /// </summary>
+        private const string kMetadataSeparatorEscapeCode = "\u0001P\u0001";
+        private const string kCarriageReturnEscapeCode = "\u0001CR\u0001";
+        private const string kLineFeedEscapeCode = "\u0001LF\u0001";
         private const char kTagSeparator = ',';
         private static readonly Dictionary<int, string> kMetadataColumnIndices;
         private string mDefaultLanguage;
@@ -117,6 +119,8 @@ namespace Carbon.Localization.Core {
                     string line;
                     while ((line = streamReader.ReadLine()) != null) {
                         string[] strArray = line.Split('|');
+                        for (int index = 0; index < strArray.Length; ++index)
+                            strArray[index] = strArray[index].Replace(kMetadataSeparatorEscapeCode, "|").Replace(kCarriageReturnEscapeCode, "\r").Replace(kLineFeedEscapeCode, "\n");
                         ulong key = ulong.Parse(strArray[0]);
                         LocalizationMetadata localizationMetadata = new LocalizationMetadata {
                             ID = key,
@@ -141,9 +145,15 @@ namespace Carbon.Localization.Core {
                     LocalizationMetadata localizationMetadata = keyValuePair.Value;
                     // Always writes five fields; null fields become empty strings, so an empty
                     // Tags reads back as "".
-                    streamWriter.WriteLine(localizationMetadata.ID.ToString() + '|' + localizationMetadata.Category + '|' + localizationMetadata.Speaker + '|' + localizationMetadata.Notes + '|' + localizationMetadata.Tags);
+                    streamWriter.WriteLine(localizationMetadata.ID.ToString() + '|' + EscapeMetadataField(localizationMetadata.Category) + '|' + EscapeMetadataField(localizationMetadata.Speaker) + '|' + EscapeMetadataField(localizationMetadata.Notes) + '|' + EscapeMetadataField(localizationMetadata.Tags));
                 }
             }
+        }
+
+        private static string EscapeMetadataField(string field) {
+            if (field == null)
+                return null;
+            return field.Replace("|", kMetadataSeparatorEscapeCode).Replace("\r", kCarriageReturnEscapeCode).Replace("\n", kLineFeedEscapeCode);
         }
 
         /// <summary>

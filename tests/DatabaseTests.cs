@@ -74,12 +74,12 @@ namespace Carbon.Localization.Tests {
         public void MetadataSurvivesAReopenWithTagsNormalized() {
             SingleLanguageCacheLocalizationDatabase database = Open();
             ulong id = database.InsertEntry("text");
-            database.RecordMetadata(new LocalizationMetadata { ID = id, Category = "UI", Speaker = "Ann", Notes = "short", Tags = " b,A" });
+            database.RecordMetadata(new LocalizationMetadata { ID = id, Category = "UI|menu", Speaker = "Ann", Notes = "short\r\nnote", Tags = " b,A" });
             database.Shutdown();
 
             database = Open();
             Assert.True(database.TryGetMetadata(id, out LocalizationMetadata metadata));
-            Assert.Equal(("UI", "Ann", "short", "A,b,"), (metadata.Category, metadata.Speaker, metadata.Notes, metadata.Tags));
+            Assert.Equal(("UI|menu", "Ann", "short\r\nnote", "A,b,"), (metadata.Category, metadata.Speaker, metadata.Notes, metadata.Tags));
             Assert.Equal("text", metadata.DefaultLanguageTranslation);
         }
 
