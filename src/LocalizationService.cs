@@ -46,9 +46,9 @@ namespace Carbon.Localization.Core {
                 // MarkUnlocalizedStrings is set.
                 ulong id = (ulong) Convert.ToInt64(locID);
                 bool found = language == null ? mLocalizationDatabase.TryFindEntry(id, out entry) : mLocalizationDatabase.TryFindEntry(language, id, out entry);
-                return !found ? ((!MarkUnlocalizedStrings) ? locID : "*" + locID + "*") : entry;
+                return !found ? ((!MarkUnlocalizedStrings) ? locID : kUnlocalizedMark + locID + kUnlocalizedMark) : entry;
             }
-            return !MarkUnlocalizedStrings ? locID : "*" + locID + "*";
+            return !MarkUnlocalizedStrings ? locID : kUnlocalizedMark + locID + kUnlocalizedMark;
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Carbon.Localization.Core {
         public bool TryLocalize(string locID, out string localizedString) {
             string entry = null;
             bool flag = mLocalizationDatabase != null && mLocalizationDatabase.TryFindEntry((ulong) Convert.ToInt64(locID), out entry);
-            localizedString = !flag ? ((!MarkUnlocalizedStrings) ? string.Empty : "*" + locID + "*") : entry;
+            localizedString = !flag ? ((!MarkUnlocalizedStrings) ? string.Empty : kUnlocalizedMark + locID + kUnlocalizedMark) : entry;
             return flag;
         }
 

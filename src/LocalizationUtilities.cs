@@ -19,7 +19,7 @@ namespace Carbon.Localization.Core {
         /// text that is not a ulong fails and sets locId to 0.
         /// </summary>
         public static bool TryParseLocId(string field, out ulong locId) {
-            if (IsLocID(field) && ulong.TryParse(field.Substring("LocID:".Length), out locId))
+            if (IsLocID(field) && ulong.TryParse(field.Substring(kLocValuePrepend.Length), out locId))
                 return true;
 
             locId = 0uL;
@@ -27,14 +27,14 @@ namespace Carbon.Localization.Core {
         }
 
         public static string LocIDToFieldValue(ulong id) {
-            return "LocID:" + id;
+            return kLocValuePrepend + id;
         }
 
         /// <summary>
         /// Throws on a null fieldValue.
         /// </summary>
         public static bool IsLocID(string fieldValue) {
-            return fieldValue.StartsWith("LocID:");
+            return fieldValue.StartsWith(kLocValuePrepend);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Carbon.Localization.Core {
     /// </summary>
     public class SingleLanguageCacheLocalizationDatabase : ILocalizationModifier {
         public const string kMetadataFile = "metadata";
-        private const string kLanguageCSVRowFormat = "{0},{1}";
+        private const string kLanguageCSVRowFormat = "{0},\"{1}\"";
         private const char kMetadataSeparator = '|';
         /// <summary>
         /// Stand for '|' and line breaks inside a metadata field, which would split its line.
@@ -85,7 +85,7 @@ namespace Carbon.Localization.Core {
             mEntries = GetLanguage(mDefaultLanguage);
             mMetadata = new Dictionary<ulong, LocalizationMetadata>();
             // Metadata lives at root\LANG\metadata.csv while text comes from root\LANG.csv.
-            Dictionary<ulong, LocalizationMetadata> metadata = ReadMetadataCSV(Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), "metadata.csv"));
+            Dictionary<ulong, LocalizationMetadata> metadata = ReadMetadataCSV(Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), kMetadataFile + ".csv"));
             // Metadata rows are kept even when the ID has no text; their translation stays null.
             foreach (KeyValuePair<ulong, LocalizationMetadata> keyValuePair in metadata) {
                 if (mEntries.TryGetValue(keyValuePair.Key, out string str))
@@ -118,9 +118,9 @@ namespace Carbon.Localization.Core {
                 using (StreamReader streamReader = File.OpenText(path)) {
                     string line;
                     while ((line = streamReader.ReadLine()) != null) {
-                        string[] strArray = line.Split('|');
+                        string[] strArray = line.Split(kMetadataSeparator);
                         for (int index = 0; index < strArray.Length; ++index)
-                            strArray[index] = strArray[index].Replace(kMetadataSeparatorEscapeCode, "|").Replace(kCarriageReturnEscapeCode, "\r").Replace(kLineFeedEscapeCode, "\n");
+                            strArray[index] = strArray[index].Replace(kMetadataSeparatorEscapeCode, kMetadataSeparator.ToString()).Replace(kCarriageReturnEscapeCode, "\r").Replace(kLineFeedEscapeCode, "\n");
                         ulong key = ulong.Parse(strArray[0]);
                         LocalizationMetadata localizationMetadata = new LocalizationMetadata {
                             ID = key,
@@ -145,7 +145,7 @@ namespace Carbon.Localization.Core {
                     LocalizationMetadata localizationMetadata = keyValuePair.Value;
                     // Always writes five fields; null fields become empty strings, so an empty
                     // Tags reads back as "".
-                    streamWriter.WriteLine(localizationMetadata.ID.ToString() + '|' + EscapeMetadataField(localizationMetadata.Category) + '|' + EscapeMetadataField(localizationMetadata.Speaker) + '|' + EscapeMetadataField(localizationMetadata.Notes) + '|' + EscapeMetadataField(localizationMetadata.Tags));
+                    streamWriter.WriteLine(localizationMetadata.ID.ToString() + kMetadataSeparator + EscapeMetadataField(localizationMetadata.Category) + kMetadataSeparator + EscapeMetadataField(localizationMetadata.Speaker) + kMetadataSeparator + EscapeMetadataField(localizationMetadata.Notes) + kMetadataSeparator + EscapeMetadataField(localizationMetadata.Tags));
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace Carbon.Localization.Core {
         private static string EscapeMetadataField(string field) {
             if (field == null)
                 return null;
-            return field.Replace("|", kMetadataSeparatorEscapeCode).Replace("\r", kCarriageReturnEscapeCode).Replace("\n", kLineFeedEscapeCode);
+            return field.Replace(kMetadataSeparator.ToString(), kMetadataSeparatorEscapeCode).Replace("\r", kCarriageReturnEscapeCode).Replace("\n", kLineFeedEscapeCode);
         }
 
         /// <summary>
@@ -189,17 +189,10 @@ namespace Carbon.Localization.Core {
         public static void WriteLanguageCSV(Dictionary<ulong, string> entries, string path) {
             using (StreamWriter streamWriter = File.CreateText(path)) {
                 foreach (ulong key in entries.Keys) {
-                    string format = "{0},\"{1}\"";
                     // The escape runs over the text alone, which is written quoted so that it may
                     // hold commas.
-                    string old2 = new Regex("\"").Replace(new Regex("\r\n").Replace(entries[key], @"\r\n"), "\"\"");
-                    object[] objArray = new object[2]
-                    {
-                              key,
-                              old2
-                    };
-
-                    streamWriter.WriteLine(string.Format(format, objArray));
+                    string text = new Regex("\"").Replace(new Regex("\r\n").Replace(entries[key], @"\r\n"), "\"\"");
+                    streamWriter.WriteLine(string.Format(kLanguageCSVRowFormat, key, text));
                 }
             }
         }
@@ -241,7 +234,7 @@ namespace Carbon.Localization.Core {
         /// </summary>
         private void WriteLanguage() {
             WriteLanguage(mEntries, mDefaultLanguage);
-            string path = Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), "metadata.csv");
+            string path = Path.Combine(Path.Combine(mRootPath, mDefaultLanguage), kMetadataFile + ".csv");
             WriteMetadataCSV(mMetadata, path);
         }
 
@@ -446,14 +439,14 @@ namespace Carbon.Localization.Core {
                 return null;
             List<string> stringList = new List<string>();
             // Empty items are skipped, so "a,,b" becomes "a,b,".
-            foreach (string str in tags.Split(','))
+            foreach (string str in tags.Split(kTagSeparator))
                 if (str.Trim().Length > 0)
                     stringList.Add(str.Trim());
             stringList.Sort(StringComparer.CurrentCultureIgnoreCase);
             string str1 = "";
             foreach (string str2 in stringList) {
                 str1 += str2;
-                str1 += ',';
+                str1 += kTagSeparator;
             }
             return str1;
         }
