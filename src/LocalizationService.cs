@@ -23,7 +23,7 @@ namespace Carbon.Localization.Core {
         public event Action<string> LanguageChanged;
 
         private void OnLanguageChanged(string newLanguage) {
-            if (this.LanguageChanged != null)
+            if (LanguageChanged != null)
                 LanguageChanged(newLanguage);
         }
 
@@ -32,7 +32,7 @@ namespace Carbon.Localization.Core {
         /// </summary>
         public string ConstructStringOfMatchingKeys(string value, out int numMatches) {
             numMatches = 0;
-            return (mLocalizationDatabase == null) ? ((string) null) : mLocalizationDatabase.ConstructStringOfMatchingKeys(mLocalizationDatabase.DefaultLanguage, value, out numMatches);
+            return (mLocalizationDatabase == null) ? null : mLocalizationDatabase.ConstructStringOfMatchingKeys(mLocalizationDatabase.DefaultLanguage, value, out numMatches);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Carbon.Localization.Core {
         }
 
         public string GetActiveLanguage() {
-            return (mLocalizationDatabase == null) ? (string) null : mLocalizationDatabase.DefaultLanguage;
+            return (mLocalizationDatabase == null) ? null : mLocalizationDatabase.DefaultLanguage;
         }
     }
 }

@@ -161,25 +161,19 @@ namespace Carbon.Localization.Core {
         /// text cell. A repeated ID keeps the later text.
         /// </summary>
         public static Dictionary<ulong, string> ReadLanguageCSV(string path) {
-            Dictionary<ulong, string> dictionary1 = new Dictionary<ulong, string>(); 
+            Dictionary<ulong, string> entries = new Dictionary<ulong, string>();
             if (File.Exists(path)) {
                 using (TextReader textReader = File.OpenText(path)) {
-                    string[] array = CSVUtility.ReadAllColumns(textReader);
-                    for (int index = 0; index < array.Length; index += 2) {
-                        string s = array[index];
-                        string str = array[index + 1];
-                        Dictionary<ulong, string> dictionary2 = dictionary1;
-                        ulong key = ulong.Parse(s);
-                        string source = str;
-
+                    string[] cells = CSVUtility.ReadAllColumns(textReader);
+                    for (int index = 0; index < cells.Length; index += 2) {
+                        ulong key = ulong.Parse(cells[index]);
                         // Turns the literal two-char sequences "\r\n" back into CRLF, then the
                         // escape code back into a double quote.
-                        string old2 = new Regex(CSVUtility.kDoubleQuotesEscapeCode).Replace(new Regex(@"\\r\\n").Replace(source, "\r\n"), "\"");
-                        dictionary2[key] = old2;
+                        entries[key] = new Regex(CSVUtility.kDoubleQuotesEscapeCode).Replace(new Regex(@"\\r\\n").Replace(cells[index + 1], "\r\n"), "\"");
                     }
                 }
             }
-            return dictionary1;
+            return entries;
         }
 
         /// <summary>
@@ -223,10 +217,9 @@ namespace Carbon.Localization.Core {
         /// <summary>
         /// Language text is root\CODE.csv, beside the language folder, not inside it.
         /// </summary>
-        private Dictionary<ulong, string> GetLanguage(string languageCode)
-        {
-		    return SingleLanguageCacheLocalizationDatabase.ReadLanguageCSV(Path.Combine(this.mRootPath, languageCode + ".csv"));
-	    }
+        private Dictionary<ulong, string> GetLanguage(string languageCode) {
+            return ReadLanguageCSV(Path.Combine(mRootPath, languageCode + ".csv"));
+        }
 
         /// <summary>
         /// Saves both the metadata file and the default language text; every default-language edit
@@ -241,11 +234,10 @@ namespace Carbon.Localization.Core {
         /// <summary>
         /// Creates the language's folder first, so a new database can be written.
         /// </summary>
-        private void WriteLanguage(Dictionary<ulong, string> entries, string languageCode)
-        {
-		    Directory.CreateDirectory(Path.Combine(this.mRootPath, languageCode));
-		    SingleLanguageCacheLocalizationDatabase.WriteLanguageCSV(entries, Path.Combine(this.mRootPath, languageCode + ".csv"));
-	    }
+        private void WriteLanguage(Dictionary<ulong, string> entries, string languageCode) {
+            Directory.CreateDirectory(Path.Combine(mRootPath, languageCode));
+            WriteLanguageCSV(entries, Path.Combine(mRootPath, languageCode + ".csv"));
+        }
         /// <summary>
         /// Draws random IDs until one is unused and not 0, which means no ID.
         /// </summary>
