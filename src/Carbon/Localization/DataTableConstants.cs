@@ -13,16 +13,20 @@ namespace Carbon.Localization
         public const string COLUMN_TAGS = "Tags";
         public static readonly string[] kMetadataColumns;
 
+        /// <summary>
+        /// kMetadataColumns lists the same six names in the same order as the constants above, so
+        /// any rename must change both.
+        /// </summary>
         static DataTableConstants()
         {
             kMetadataColumns = new string[]
             {
-                COLUMN_ID,
-                COLUMN_CONTENT,
-                COLUMN_CATEGORY,
-                COLUMN_SPEAKER,
-                COLUMN_NOTES,
-                COLUMN_TAGS
+                "Id",
+                "Content",
+                "Category",
+                "Speaker",
+                "Notes",
+                "Tags"
             };
         }
     }
